@@ -1,0 +1,38 @@
+using UnityEngine;
+
+
+/// <summary>
+/// Toggles between two panels; state 0 shows Panel1, state 1 shows Panel2.
+/// </summary>
+public class TestControll : MonoBehaviour
+{
+	private int state = 0;
+	public GameObject Panel1;
+	public GameObject Panel2;
+
+	void Start()
+	{
+
+	}
+
+	void Update()
+	{
+	}
+
+	public void ChangePanel()
+	{
+		if(state == 0)
+		{
+			state = 1;
+			Panel1.SetActive(false);
+			Panel2.SetActive(true);
+		}
+		else
+		{
+			state = 0;
+			Panel1.SetActive(true);
+			Panel2.SetActive(false);
+		}
+	}
+
+}
