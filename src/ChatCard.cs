@@ -217,15 +217,18 @@ public class ChatCard : ListMember
 
     /// <summary>
     /// Request, invite and country rows always force the panel open on this card. The other rows
-    /// toggle it. The panel then takes this card's size.
+    /// toggle it. SwitchView gives a shown panel the buttons that fit the message; the panel then
+    /// moves to the bottom point and takes this card's size.
     /// </summary>
     public void OpenAdditionalPanel()
     {
+        ChatAdditionalPanel.TypeAdditional view = IsRequestMessage() || IsMyInviteMessage() ? ChatAdditionalPanel.TypeAdditional.ToRequestPanel : IsInviteMessage() ? ChatAdditionalPanel.TypeAdditional.ToInvitePanel : isGeneral || isCountryChat ? ChatAdditionalPanel.TypeAdditional.ToMessagePanel : ChatAdditionalPanel.TypeAdditional.ToRequestMemberPanel;
         if (IsRequestMessage() || IsInviteMessage() || IsMyInviteMessage() || isCountryChat)
         {
             additionalPanel.transform.position = additionalPoint.position;
             additionalPanel.transform.parent = bottom.transform;
             additionalPanel.gameObject.SetActive(true);
+            additionalPanel.SwitchView(view, new ChatMessageNew { AllMessageInfo = currentMessage }, currentMessage.clanID > 0, false, ThisTransform);
             additionalPanel.transform.position = bottom.transform.position;
         }
         else if (additionalPanel.gameObject.activeSelf)
@@ -236,6 +239,7 @@ public class ChatCard : ListMember
         {
             additionalPanel.gameObject.SetActive(true);
             additionalPanel.transform.parent = bottom.transform;
+            additionalPanel.SwitchView(view, new ChatMessageNew { AllMessageInfo = currentMessage }, currentMessage.clanID > 0, false, ThisTransform);
             additionalPanel.transform.position = bottom.transform.position;
         }
         AdditionalPanelTransform.sizeDelta = ThisTransform.sizeDelta;

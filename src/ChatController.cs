@@ -316,10 +316,10 @@ public class ChatController : MonoBehaviour {
 }
 
 /// <summary>
-/// Compares with the arguments swapped, giving ascending send time: the oldest message is first.
+/// Orders by ascending send time: the oldest message is first.
 /// </summary>
 public class MessageComparer : IComparer<ChatMessage> {
-	public int Compare(ChatMessage m2, ChatMessage m1) {
+	public int Compare(ChatMessage m1, ChatMessage m2) {
 		if (m1.sendTime > m2.sendTime) {
 			return 1;
 		}

@@ -91,10 +91,8 @@ public class ChatWindow : MonoBehaviour {
 		generalList.gameObject.SetActive(false);
 		clanList.gameObject.SetActive(false);
 		localList.gameObject.SetActive(true);
-		// Scrolls the general list, not the country one, even though the country list is the one
-		// shown.
-		if (generalList != null) {
-			generalList.ScrollToEnd();
+		if (localList != null) {
+			localList.ScrollToEnd();
 		}
 		ChangeChatButtonVisibility();
 		UpdateLists();

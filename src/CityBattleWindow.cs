@@ -62,7 +62,6 @@ public class CityBattleWindow : MonoBehaviour {
 		confirmed = true;
 		Interface.Instance.CloseMessageWindow(9);
 		Attack();
-		Interface.Instance.CloseAllWindows();
 	}
 	public void CancelAttack() {
 		confirmed = false;
@@ -105,6 +104,7 @@ public class CityBattleWindow : MonoBehaviour {
 					}), false);
 				}
 			} else if(CurrentCity.Status == BuildingStatus.Riot) {
+				BattleController.Instance.SetCapturedCity((int)CurrentCity.ID);
 				ServerController.Instance.StartRiotEvent((int)CurrentCity.ID);
 				Close();
 			}

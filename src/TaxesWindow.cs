@@ -125,6 +125,7 @@ public class TaxesWindow : MonoBehaviour
 	public void UpdateTaxes()
 	{
 		MainController.Instance.UpdateTaxes();
+		UpdateWindow();
 	}
 
 	public void UpdateWindow()

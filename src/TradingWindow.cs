@@ -150,6 +150,7 @@ public class TradingWindow : MonoBehaviour {
 			SourceMin.text = minResult.ToString ();
 			ResultMin.text = minResult.ToString ();
 			ResultMax.text = maxResult.ToString ();
+			OnSliderChange ();
 		}
 	}
 

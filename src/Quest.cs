@@ -1,0 +1,6 @@
+/// <summary>
+/// A quest of a quest group.
+/// </summary>
+public class Quest {
+	public int ID;
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Income of one region.
+/// </summary>
+public class RegionBonus {
+	public int GoldMin;
+	public int CrystalMin;
+}
