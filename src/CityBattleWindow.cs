@@ -104,7 +104,6 @@ public class CityBattleWindow : MonoBehaviour {
 					}), false);
 				}
 			} else if(CurrentCity.Status == BuildingStatus.Riot) {
-				BattleController.Instance.SetCapturedCity((int)CurrentCity.ID);
 				ServerController.Instance.StartRiotEvent((int)CurrentCity.ID);
 				Close();
 			}

@@ -109,13 +109,20 @@ public class Interface : MonoBehaviour {
 	public void OpenInventoryWindow() { InventoryScreen.SetActive(true); }
 	public void CloseClanWarMap() { ClanWarMapScreen.SetActive(false); }
 	public void OpenClanWarList() { ClanWarListScreen.SetActive(true); }
-	public void OpenClanWindow() { ClanScreen.SetActive(true); }
 	public void CloseVKProfile() { VKProfileScreen.SetActive(false); }
 	public void CloseJoinInClanVK() { VKJoinScreen.SetActive(false); }
 	public void OpenTrainingShop() { TrainingShopScreen.SetActive(true); }
 	public void OpenChatBan() { ChatBanScreen.SetActive(true); }
 	public void HideChat() { ChatPanel.SetActive(false); }
 	public void ShowChat() { ChatPanel.SetActive(true); }
+
+	/// <summary>
+	/// Opened anew when already open, so it shows the clan looked up last.
+	/// </summary>
+	public void OpenClanWindow() {
+		ClanScreen.SetActive(false);
+		ClanScreen.SetActive(true);
+	}
 
 	public void OpenHeroWindow(Hero hero) {
 		SelectedHero = hero;

@@ -34,8 +34,9 @@ public class MainController : MonoBehaviour {
 
 	void Start() {
 		ServerController.Instance.LoginGameService();
-		// Taxes are kept current for the windows that show them.
+		// Taxes are kept current for the windows that show them: as time passes and as cities change.
 		InvokeRepeating("UpdateTaxes", 0f, 1f);
+		ServerController.OnMapUpdated += UpdateTaxes;
 	}
 
 	public static void SetBattleReward(Reward reward) {

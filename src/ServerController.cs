@@ -78,6 +78,7 @@ public class ServerController : MonoBehaviour {
 	private void StartCityBattle(int cityID, BattleType type) {
 		City city = WorldController.Instance.GetCity(cityID);
 		MainController.CurrentBattle = type;
+		BattleController.Instance.SetCapturedCity(cityID);
 		MainController.SetBattleReward(new Reward { Gold = city.RewardGold, Crystals = city.RewardCrystals, Exp = city.RewardXP });
 		OnlineBuffer.Instance.LoadNPCHeroes(city.NPCList, false);
 		Interface.Instance.ToBattle();

@@ -236,6 +236,7 @@ public class TeamManager : MonoBehaviour
 	{
 		Interface.Instance.CloseMessageWindow(4);
 		CloseButtons();
+		ResetAllColors();
 	}
 
 

@@ -150,7 +150,6 @@ public class TradingWindow : MonoBehaviour {
 			SourceMin.text = minResult.ToString ();
 			ResultMin.text = minResult.ToString ();
 			ResultMax.text = maxResult.ToString ();
-			OnSliderChange ();
 		}
 	}
 

@@ -94,8 +94,8 @@ public class TrainingWindow : MonoBehaviour
 		Player.Instance.UpdateHeroParameters();
 
 		ResetBonusLabels();
-		SetEasy();
 		UpdateProfile(0);
+		SetEasy();
 	}
 
 	void OnDisable()

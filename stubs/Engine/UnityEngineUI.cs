@@ -43,7 +43,18 @@ namespace UnityEngine.UI
         float current, min, max = 1f;
         public float minValue { get { return min; } set { min = value; this.value = current; } }
         public float maxValue { get { return max; } set { max = value; this.value = current; } }
-        public float value { get { return current; } set { current = Mathf.Clamp(value, min, max); } }
+        public float value
+        {
+            get { return current; }
+            set
+            {
+                float old = current;
+                current = Mathf.Clamp(value, min, max);
+                if (current != old) onValueChanged.Invoke();
+            }
+        }
+        // Invoked when value changes, as the scene wires it.
+        public UnityEngine.Events.UnityEvent onValueChanged = new UnityEngine.Events.UnityEvent();
     }
 
     public class InputField : MonoBehaviour

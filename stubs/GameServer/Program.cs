@@ -18,10 +18,9 @@ internal static class Program {
     }
     using var server = new Server(url, world);
     server.Start();
-    Console.WriteLine("Game server listening on " + url);
+    Console.WriteLine("Game server listening on " + url + " (Ctrl+C stops it)");
     using var quit = new ManualResetEventSlim();
     Console.CancelKeyPress += (_, e) => { e.Cancel = true; quit.Set(); };
-    new Thread(() => { while (Console.In.ReadLine() != null) { } quit.Set(); }) { IsBackground = true }.Start();
     quit.Wait();
     return 0;
   }
