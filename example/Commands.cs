@@ -112,16 +112,30 @@ public class Commands
         GameObject g = Require(target.Substring(0, dot));
         string name = target.Substring(dot + 1);
         if (!g.activeInHierarchy) throw new ArgumentException(target.Substring(0, dot) + " is not active");
+        string[] words = arg == null ? new string[0] : arg.Split(' ');
         foreach (Component c in g.GetComponents<Component>())
         {
-            MethodInfo m = c.GetType().GetMethods().FirstOrDefault(x => x.Name == name && x.GetParameters().Length == (arg == null ? 0 : 1));
+            // Several words fill as many parameters; a single parameter takes the whole rest of the line.
+            MethodInfo m = c.GetType().GetMethods().FirstOrDefault(x => x.Name == name && x.GetParameters().Length == words.Length)
+                ?? c.GetType().GetMethods().FirstOrDefault(x => x.Name == name && x.GetParameters().Length == 1 && arg != null);
             if (m == null) continue;
-            object[] args = arg == null ? new object[0] : new[] { Convert.ChangeType(arg, m.GetParameters()[0].ParameterType) };
+            ParameterInfo[] parameters = m.GetParameters();
+            if (parameters.Length != words.Length) words = new[] { arg };
+            object[] args = parameters.Select((p, i) => Convert.ChangeType(words[i], p.ParameterType)).ToArray();
             object result = m.Invoke(c, args);
-            if (m.ReturnType != typeof(void)) Out.WriteLine(name + " returned " + result);
+            if (m.ReturnType != typeof(void)) Out.WriteLine(name + " returned " + Describe(result));
             return;
         }
         throw new ArgumentException("No method " + name + " on " + target.Substring(0, dot));
+    }
+
+    /// <summary>
+    /// Plain values as they are; an object by its public fields.
+    /// </summary>
+    static string Describe(object result)
+    {
+        if (result == null || result is string || result.GetType().IsPrimitive || result.GetType().IsEnum) return "" + result;
+        return result.GetType().Name + " { " + string.Join(", ", result.GetType().GetFields().Select(f => f.Name + " = " + f.GetValue(result))) + " }";
     }
 
     /// <summary>

@@ -97,9 +97,10 @@ public class ServerController : MonoBehaviour {
 	/// Arguments come in name, value pairs. onSuccess runs after a reply without an error.
 	/// </summary>
 	private void Request(string action, Action onSuccess, params object[] args) {
-		StringBuilder url = new StringBuilder(ServerURL).Append(action).Append("?user_id=").Append(UserID);
+		StringBuilder url = new StringBuilder(ServerURL).Append(action).Append('?');
 		for (int i = 0; i + 1 < args.Length; i += 2) {
-			url.Append('&').Append(args[i]).Append('=').Append(WWW.EscapeURL(args[i + 1].ToString()));
+			if (i > 0) url.Append('&');
+			url.Append(args[i]).Append('=').Append(WWW.EscapeURL(args[i + 1].ToString()));
 		}
 		StartCoroutine(Send(url.ToString(), onSuccess));
 	}
