@@ -5,7 +5,6 @@ using Xunit;
 /// <summary>City captures, event battles, the fight and the city window's refusals.</summary>
 public class BattleTests
 {
-    static bool Active(GameSession game, string name) => game.Commands.Find(name).activeInHierarchy;
 
     [Fact]
     public void WinningACityCaptureCapturesItAndPaysItsReward()
@@ -16,7 +15,7 @@ public class BattleTests
         Assert.Contains("AttackPriceLabel: \"500\"", window);
         game.Run("click CityWindow.Attack", "wait 0.5");
         Assert.Equal(11500, Player.Instance.Gold);
-        Assert.False(Active(game, "MapCanvas"));
+        Assert.False(game.Active("MapCanvas"));
         Assert.Equal((3, 3), (game.Commands.Find("LeftPanel").transform.childCount, game.Commands.Find("RightPanel").transform.childCount));
         game.Run("wait 15");
         Assert.Equal(("+600", "+3"), (game.Text("BattleResult/RewardGold"), game.Text("BattleResult/RewardCrystal")));
@@ -72,9 +71,9 @@ public class BattleTests
         game.Run("click Controllers.SelectCity 6", "click CityWindow.Attack");
         Assert.Equal("This is the last island. Attack it now?", game.Text("Message9/Message"));
         game.Run("click CityWindow.CancelAttack", "wait 0.2");
-        Assert.Equal((false, 12000, false), (Active(game, "Message9"), Player.Instance.Gold, MainController.InBattle));
+        Assert.Equal((false, 12000, false), (game.Active("Message9"), Player.Instance.Gold, MainController.InBattle));
         game.Run("click CityWindow.Attack");
-        Assert.True(Active(game, "Message9"));
+        Assert.True(game.Active("Message9"));
         game.Run("click CityWindow.ConfirmAttack", "wait 0.2");
         Assert.Equal((7000, true), (Player.Instance.Gold, MainController.InBattle));
     }
@@ -106,14 +105,14 @@ public class BattleTests
         Assert.DoesNotContain("DamageLabel: \"5\"", later);
         game.Run("wait 1", "wait 0.2");
         Assert.Equal((95f, 0f), (ours.Health, theirs.Health));
-        Assert.Equal((true, false, true, false), (Active(game, "BattleResult"), Active(game, "BattleScreen"), Active(game, "MapCanvas"), MainController.InBattle));
+        Assert.Equal((true, false, true, false), (game.Active("BattleResult"), game.Active("BattleScreen"), game.Active("MapCanvas"), MainController.InBattle));
         Assert.Equal(BuildingStatus.Captured, WorldController.Instance.GetCity(3).Status);
 
         game.Run("close BattleResult");
         (ours, theirs) = Fight(new Hero { Agility = 10, AttackPower = 5, Health = 10 }, new Hero { Agility = 10, AttackPower = 10, Health = 100 });
         game.Run("wait 1.2");
         Assert.Equal((0f, 95f), (ours.Health, theirs.Health));
-        Assert.Equal((false, false, true), (Active(game, "BattleResult"), Active(game, "BattleScreen"), Active(game, "MapCanvas")));
+        Assert.Equal((false, false, true), (game.Active("BattleResult"), game.Active("BattleScreen"), game.Active("MapCanvas")));
     }
 
     [Fact]

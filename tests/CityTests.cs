@@ -6,7 +6,6 @@ using Xunit;
 public class CityTests
 {
     static string Sprite(GameSession game, string name) => game.Get<Image>(name).sprite.name;
-    static bool Active(GameSession game, string name) => game.Commands.Find(name).activeInHierarchy;
 
     [Fact]
     public void BuildingPaysItsPriceAndUpdatesCountsAndCards()
@@ -17,7 +16,7 @@ public class CityTests
         game.Run("click Message8.Yes", "wait 0.2");
         Assert.Equal(10000, Player.Instance.Gold);
         Assert.Equal("3/6", game.Text("BuildingsWindow/CollectedText"));
-        Assert.True(Active(game, "Building2/GreenBorder"));
+        Assert.True(game.Active("Building2/GreenBorder"));
         Assert.Equal(("10", "crystal_icon"), (game.Text("Building4/Bottom/PriceCoinsText"), Sprite(game, "Building4/Bottom/PriceIcon")));
     }
 
@@ -33,7 +32,7 @@ public class CityTests
         game.Run("wait 1", "click TaxesWindow.Collect", "wait 0.2");
         Assert.Equal(0, game.Commands.Find("CoinsContainer").transform.childCount);
         Assert.Equal(12700, Player.Instance.Gold);
-        Assert.False(Active(game, "Message1"));
+        Assert.False(game.Active("Message1"));
     }
 
     [Theory]
@@ -56,10 +55,10 @@ public class CityTests
         Assert.Null(BalanceController.Instance.GetBuildingInfo(5).GetPrice());
         game.Run("click Building5.Build");
         Assert.Equal("No more buildings can be built in this city.", game.Text("Message1/Message"));
-        Assert.False(Active(game, "Message8"));
+        Assert.False(game.Active("Message8"));
         game.Run("close Message1", "click BuildingsWindow.CloseThisWindow", "click Controllers.SelectCity 2", "click Building3.Build");
-        Assert.True(Active(game, "Building3/LockIcon"));
-        Assert.False(Active(game, "Message8") || Active(game, "Message1"));
+        Assert.True(game.Active("Building3/LockIcon"));
+        Assert.False(game.Active("Message8") || game.Active("Message1"));
     }
 
     [Fact]

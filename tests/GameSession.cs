@@ -53,6 +53,11 @@ public sealed class GameSession : IDisposable
         return Commands.Find(name).GetComponent<T>();
     }
 
+    public bool Active(string name)
+    {
+        return Commands.Find(name).activeInHierarchy;
+    }
+
     public string Text(string name)
     {
         return Get<UnityEngine.UI.Text>(name).text;
