@@ -1,4 +1,4 @@
-// The protocol's actions (see PROTOCOL.md): each one changes the in-memory state and names the sections it answers.
+// Part of the game server stand-in: the protocol's actions (DESIGN.md "Game server stand-in"), each changing the in-memory state and naming the sections it answers.
 using System.Text.Json.Nodes;
 
 namespace GameServer {
