@@ -49,7 +49,8 @@ public class QuestTests
     public void QuestTimerCountsToTheNextPointAndGivesTheFullCooldownOnAMultiple()
     {
         using GameSession game = new GameSession(w => w["user"]["last_quest_points_timestamp"] = 1800);
-        Assert.Contains(game.Run("click Controllers.GetQuestTimer"), new[] { "GetQuestTimer returned 600\n", "GetQuestTimer returned 599\n" });
+        OnlineBuffer.ServerTime = OnlineBuffer.Instance.LastQuestPointTime + 1800;
+        Assert.Equal("GetQuestTimer returned 600\n", game.Run("click Controllers.GetQuestTimer"));
         OnlineBuffer.ServerTime = OnlineBuffer.Instance.LastQuestPointTime + 1300;
         Assert.Equal("GetQuestTimer returned 500\n", game.Run("click Controllers.GetQuestTimer"));
         OnlineBuffer.ServerTime = OnlineBuffer.Instance.LastQuestPointTime + 1200;

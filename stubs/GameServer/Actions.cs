@@ -1,4 +1,4 @@
-// Part of the game server stand-in: the protocol's actions (DESIGN.md "Game server stand-in"), each changing the in-memory state and naming the sections it answers.
+// Part of the game server stand-in: the protocol's actions (the requests src/ServerController.cs sends), each changing the in-memory state and naming the sections it answers.
 using System.Text.Json.Nodes;
 
 namespace GameServer {

@@ -1,6 +1,7 @@
 // Stand-in for the game's server, which is not available: a console program serving the game's HTTP protocol
-// (see DESIGN.md "Game server stand-in") on loopback from one player's account in world.json, with prices and
-// rewards from balance.json. State lives in memory only; world.json is never written back.
+// (the one src/ServerController.cs speaks: one GET {ServerURL}{action}?args a request, reply sections applied
+// in Apply) on loopback from one player's account in world.json, with prices and rewards from balance.json.
+// State lives in memory only; world.json is never written back.
 using System.Net;
 using System.Text;
 using System.Text.Encodings.Web;
