@@ -98,7 +98,7 @@ public class BuildingCard : MonoBehaviour
 
     public void DestroyThis()
     {
-        Destroy(this);
+        Destroy(gameObject);
     }
 
     /// <summary>

@@ -62,9 +62,15 @@ public class BuildingsWindow : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        // These handlers are added here and never removed in the code shown.
+        // These handlers are added here and removed when the window is destroyed.
         ServerController.OnBuildingUpdate += UpdateWindow;
         MainController.OnTaxesChanged += UpdateTaxes;
+    }
+
+    void OnDestroy()
+    {
+        ServerController.OnBuildingUpdate -= UpdateWindow;
+        MainController.OnTaxesChanged -= UpdateTaxes;
     }
 
     void OnEnable()

@@ -162,8 +162,14 @@ public class ChatCard : ListMember
             }
         }
 
-        // Assumes currentMessage was set; if the feed returns null for this index, this line
-        // throws.
+        // With no message for this index the card keeps what it showed.
+        if (currentMessage == null)
+            return;
+        // A reused card starts from the plain background; the player's own messages then take theirs.
+        if (BackgroundImage != null)
+        {
+            BackgroundImage.sprite = Button_State.normalAlternative;
+        }
         if (!IsInviteMessage() && !IsMyInviteMessage())
         {
             if (currentMessage.userID == ServerController.UserID)
@@ -174,9 +180,10 @@ public class ChatCard : ListMember
         
             if (isGeneral || isCountryChat || IsMessage())
             {
-                // Chat messages get a fixed 40 by 50 league icon; the other rows use the native
-                // size at 0.3 scale.
+                // Chat messages get a fixed 40 by 50 league icon at full scale; the other rows use
+                // the native size at 0.3 scale.
                 leagueIcon.rectTransform.sizeDelta = new Vector2(40, 50);
+                leagueIcon.transform.localScale = Vector3.one;
             }
             else
             {

@@ -114,8 +114,8 @@ public class ChatList : ChatMemberList {
 		} else {
 			message = ChatController.Instance.GetClanMessageAtIndex(card.Index);
 		}
-		// Makes invite and type-1 entries the target of the button actions.
-		if (message.type == 2 || message.type == 1) {
+		// Makes invite, clan request and type-1 entries the target of the button actions.
+		if (message.type == 2 || message.type == 1 || message.type == 3) {
 			lastCard = card;
 		}
 	}

@@ -36,6 +36,10 @@ public class ChatWindow : MonoBehaviour {
 		OnlineBuffer.OnChatUpdate += UpdateLists;
 	}
 
+	private void OnDestroy() {
+		OnlineBuffer.OnChatUpdate -= UpdateLists;
+	}
+
 	private void Awake() {
 	}
 

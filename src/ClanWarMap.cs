@@ -33,9 +33,13 @@ public class ClanWarMap : MonoBehaviour {
 	private bool showTimer = true;
 
 	private void Start () {
-		// Subscribed once in Start and never removed, so every server data update redraws this
-		// window even while it is hidden.
+		// Subscribed once in Start and removed only when the window is destroyed, so every server
+		// data update redraws this window even while it is hidden.
 		ClanWarController.OnDataUpdate += UpdateWindow;
+	}
+
+	private void OnDestroy () {
+		ClanWarController.OnDataUpdate -= UpdateWindow;
 	}
 
 	public void Close () {
@@ -78,8 +82,8 @@ public class ClanWarMap : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// 1 means waiting for an opponent and 2 means the war is in phase 1; StartWar only checks for
-	/// 1.
+	/// 0 means a war can be started, 1 means waiting for an opponent and 2 means the war is in
+	/// phase 1; StartWar only checks for 1.
 	/// </summary>
 	private int Stage;
 
@@ -210,6 +214,7 @@ public class ClanWarMap : MonoBehaviour {
 					// A finished war lets a new one be started once the day has rolled over or the
 					// war reaches phase 3; until then the timer keeps counting down.
 					if (TimeLeft.TotalSeconds <= 0 || ClanWarController.Instance.Phase == 3) {
+						Stage = 0;
 						showTimer = false;
 						StartWarButton.SetActive (true);
 						StartWarButton.GetComponent<Button> ().interactable = true;
@@ -224,6 +229,7 @@ public class ClanWarMap : MonoBehaviour {
 
 			}
 		} else {
+			Stage = 0;
 			NextBattleButton.SetActive (false);
 			StartWarButton.SetActive (true);
 			string m = TextController.Instance.getText ("War_Stage.0");

@@ -134,8 +134,10 @@ public class ClassCard : MonoBehaviour {
             } else {
                 BonusPanel2.SetActive(false);
             }
-            // The third bonus has no description or panel toggle, so its old text stays when count
-            // drops.
+            // The third bonus has no description or panel toggle; its text and icon show only
+            // with a third bonus.
+            Bonus3.gameObject.SetActive(count > 2);
+            BonusIcon3.gameObject.SetActive(count > 2);
             if (count > 2) {
                 StatNode node = bonus.GetEffectAtIndex(2);
                 Bonus3.text = node.ValueWithPercent.ToString();

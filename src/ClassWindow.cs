@@ -39,6 +39,10 @@ public class ClassWindow : MonoBehaviour {
 		MainController.OnProfileChanged += CloseWindow;
 	}
 
+	void OnDestroy () {
+		MainController.OnProfileChanged -= CloseWindow;
+	}
+
 	void OnEnable () {
 		CurrentHero = Interface.Instance.SelectedHero;
 		Player.Instance.UpdateHeroParameters ();
@@ -51,8 +55,7 @@ public class ClassWindow : MonoBehaviour {
 	}
 
 	public void CloseWindow () {
-		// The check on this guards against a destroyed object, because the static event can still
-		// call in after the window is gone.
+		// The check on this guards against a destroyed object.
 		if (this != null && gameObject.activeInHierarchy) {
 			Interface.Instance.CloseClassWindow ();
 		}
@@ -89,12 +92,13 @@ public class ClassWindow : MonoBehaviour {
 				ClassCard card = CardList [i];
 				bool outofid = false;
 				SubClass sc = branch.GetNextClass (CurrentHero.HeroSubClass, i, out outofid);
-				// A missing next class is logged; the card keeps whatever it showed before.
+				// A missing next class is logged and clears the card's class, so it offers nothing.
 				if (sc != null && !outofid) {
 					card.SetClass ((int)sc.BasicClass, (int)sc.ID);
 					card.CurrentHero = CurrentHero;
 					card.UpdateWindow ();
 				} else {
+					card.SetClass (CurrentHero.BasicClass, -1);
 					string message = "Class Not Finded: Out of Class ID";
 					ServerController.Instance.SendLog (2, message, false);
 				}

@@ -23,7 +23,7 @@ public class DamageLabel : MonoBehaviour
         }
         else
             GetComponent<Text>().text = InfoText;
-        // The dynamic path always reads a UI Text component, even when Text3d is set.
+        // The dynamic path fades the TextMesh of a 3D label and the UI Text otherwise.
         if (dynamic)
         {
             Vector3 desPos = transform.localPosition;
@@ -33,13 +33,13 @@ public class DamageLabel : MonoBehaviour
             if (currentType == MsgType.Crit)
                 time = 0.6f;
             transform.localPositionTo(time, desPos);
-            Color color = GetComponent<Text>().color;
+            Color color = Text3d ? GetComponent<TextMesh>().color : GetComponent<Text>().color;
             color.a = 0.5f;
             GoTweenConfig config = new GoTweenConfig()
                 .colorProp("color", color);
             // The fade tween lasts 3 seconds but the object is hidden after only 0.4 or 0.6
             // seconds, so the label only reaches part of the way toward half alpha.
-            GoTween tween = Go.to(GetComponent<Text>(), 3.0f, config);
+            GoTween tween = Go.to(Text3d ? (object)GetComponent<TextMesh>() : GetComponent<Text>(), 3.0f, config);
             Invoke("Disable", time);
         }
     }

@@ -33,6 +33,10 @@ public class EventWindow : MonoBehaviour {
 		ServerController.OnEventLoaded += UpdateWindow;
 	}
 
+	private void OnDestroy () {
+		ServerController.OnEventLoaded -= UpdateWindow;
+	}
+
 	public void OnEnable () {
 		UpdateWindow ();
 	}

@@ -18,6 +18,10 @@ public class HeroPanel : MonoBehaviour {
 		UpdateCards();
 	}
 
+	void OnDestroy() {
+		MainController.OnProfileChanged -= UpdateCards;
+	}
+
 	private void UpdateCards() {
 		for (int i = 0; i < Cards.Count; i++) {
 			Hero hero = Player.Instance.getHeroAtIndex(i);

@@ -39,6 +39,10 @@ public class MainController : MonoBehaviour {
 		ServerController.OnMapUpdated += UpdateTaxes;
 	}
 
+	void OnDestroy() {
+		ServerController.OnMapUpdated -= UpdateTaxes;
+	}
+
 	public static void SetBattleReward(Reward reward) {
 		BattleReward = reward;
 	}

@@ -22,6 +22,10 @@ public class MapController : MonoBehaviour {
 		ServerController.OnMapUpdated += UpdateCities;
 	}
 
+	void OnDestroy() {
+		ServerController.OnMapUpdated -= UpdateCities;
+	}
+
 	public void UpdateCities() {
 		List<City> cities = new List<City>(WorldController.Instance.Cities);
 		cities.Sort((a, b) => a.ID.CompareTo(b.ID));

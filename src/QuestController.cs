@@ -89,7 +89,7 @@ public class QuestController : MonoBehaviour {
 
 	public Quest getQuest(int group_id, int id){
 		if (BalanceController.Instance.QuestGroupList.ContainsKey (group_id)) {
-			Quest quest = BalanceController.Instance.QuestGroupList [group_id].GetFirst();
+			Quest quest = BalanceController.Instance.QuestGroupList [group_id].Quests.Find (q => q.ID == id);
 			return quest;
 		}
 		return null;

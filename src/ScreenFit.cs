@@ -9,7 +9,7 @@ public class ScreenFit : MonoBehaviour
     public Vector2 Scale16_9;
     public bool ReScale = false;
     bool Initialized = false;
-    void OnAwake()
+    void Awake()
     {
         transform.localScale = Vector3.one;
     }

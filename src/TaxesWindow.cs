@@ -82,6 +82,12 @@ public class TaxesWindow : MonoBehaviour
 		ServerController.OnMapUpdated += UpdateWindow;
 	}
 
+	private void OnDestroy()
+	{
+		ServerController.OnTaskUpdate -= UpdateTaxes;
+		ServerController.OnMapUpdated -= UpdateWindow;
+	}
+
 
 	public void Collect()
 	{

@@ -54,6 +54,11 @@ public class TeamManager : MonoBehaviour
 		MainController.OnProfileChanged += UpdateWindow;
 	}
 
+	private void OnDestroy()
+	{
+		MainController.OnProfileChanged -= UpdateWindow;
+	}
+
 	void OnEnable()
 	{
 		Player.Instance.UpdateHeroParameters();
@@ -88,6 +93,11 @@ public class TeamManager : MonoBehaviour
 				{
 					PageCount = 1;
 				}
+				// A page lost to a sold or consumed hero moves the view to the new last page.
+				if (PageNumber >= PageCount)
+				{
+					PageNumber = PageCount - 1;
+				}
 
 				int i = 0;
 				int id = PageNumber * VisibleCount;
@@ -121,12 +131,8 @@ public class TeamManager : MonoBehaviour
 					id++;
 				}
 
-				// When no visible card is in the team, the previous total stays on screen instead
-				// of showing 0.
-				if (i > 0)
-				{
-					TotalHP = i;
-				}
+				// When no visible card is in the team, the total shows 0.
+				TotalHP = i;
 				HealthPoints.text = TotalHP.ToString();
 
 				int teamCount = Player.Instance.getTeamCount();
@@ -234,6 +240,8 @@ public class TeamManager : MonoBehaviour
 
 	public void CancelUse()
 	{
+		TargetHeroID = 0;
+		PickedHeroID = 0;
 		Interface.Instance.CloseMessageWindow(4);
 		CloseButtons();
 		ResetAllColors();

@@ -38,6 +38,11 @@ public class TradingWindow : MonoBehaviour {
 		ServerController.OnEventFinish += CheckFinish;
 	}
 
+	void OnDestroy () {
+		ServerController.OnEventFinish -= RefreshValues;
+		ServerController.OnEventFinish -= CheckFinish;
+	}
+
 	private float GoldToCrystalRate = 1000;
 	private float CrystalToGoldRate = 300;
 
@@ -126,7 +131,7 @@ public class TradingWindow : MonoBehaviour {
 				} else {
 					maxSourceValue = CurrentEvent.ExchangeLimit;
 				}
-				maxResult = CurrentEvent.ExchangeLimit;
+				maxResult = maxSourceValue;
 				int CrystVal = (int)(maxSourceValue * GoldToCrystalRate);
 				SourceMax.text = CrystVal.ToString ();
 				string mess = TextController.Instance.getText ("Trader_BuyCrystal");
@@ -168,7 +173,7 @@ public class TradingWindow : MonoBehaviour {
 				}
 			}
 		} else {
-			if (ExchangeType == 1 && ExchangeSlider.value > 0) {
+			if (ExchangeType == 1 && (int)Player.Instance.Gold < GoldToCrystalRate) {
 				Interface.Instance.ShowNeedResource (1000 - (int)Player.Instance.Gold, ResourceType.Gold);
 			}
 		}

@@ -78,6 +78,11 @@ public class TrainingWindow : MonoBehaviour
 		ResetBonusLabels();
 	}
 
+	private void OnDestroy()
+	{
+		MainController.OnProfileChanged -= OnTrainFinish;
+	}
+
 	private void ResetBonusLabels()
 	{
 		Bonus1Label.text = string.Empty;
@@ -118,24 +123,24 @@ public class TrainingWindow : MonoBehaviour
 				RefreshButtons(pressedButton);
 				bookAnimator.SetTrigger("Pulse");
 
-				// Assumes a training is selected; GetTrainingStats for ID 0 may return null here.
+				// With no training selected (ID 0) there are no stats and no label pulses.
 				TrainingStats stat = BalanceController.Instance.GetTrainingStats(Interface.Instance.selectedTraining);
 
 				// labelsAnimators is ordered strength, agility, intellect, speed to match the stat
 				// labels.
-				if(stat.StatList.STR > 0)
+				if(stat != null && stat.StatList.STR > 0)
 				{
 					labelsAnimators[0].SetTrigger("Pulse");
 				}
-				if (stat.StatList.AGIL > 0)
+				if (stat != null && stat.StatList.AGIL > 0)
 				{
 					labelsAnimators[1].SetTrigger("Pulse");
 				}
-				if (stat.StatList.INT > 0)
+				if (stat != null && stat.StatList.INT > 0)
 				{
 					labelsAnimators[2].SetTrigger("Pulse");
 				}
-				if (stat.StatList.SPEED > 0)
+				if (stat != null && stat.StatList.SPEED > 0)
 				{
 					labelsAnimators[3].SetTrigger("Pulse");
 				}

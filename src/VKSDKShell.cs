@@ -50,7 +50,9 @@ public class VKSDKShell : MonoBehaviour
     public void LoginVK(bool WithRelogin)
     {
         VkApi.VkSetts.forceOAuth = false;
-        // Each call adds one more handler to LoggedIn, and this class never removes one.
+        // LoggedIn holds one handler of this class at a time: the one for this call.
+        VkApi.VkApiInstance.LoggedIn -= OnLoginCompleted;
+        VkApi.VkApiInstance.LoggedIn -= Relogin;
         if (!WithRelogin)
             VkApi.VkApiInstance.LoggedIn += new System.Action(OnLoginCompleted);
         else
@@ -148,13 +150,16 @@ public class VKSDKShell : MonoBehaviour
 
     public IEnumerator SendInvites()
     {
-        VKRequest request = new VKRequest
+        foreach (int friendId in FriendsIds)
         {
-            url = "apps.sendRequest?user_id=55742060&text=Мне нужна твоя помощь!&type=request&name=HeroRush&key=HeroRush&access_token=" + VkApi.CurrentToken.access_token,
-            CallBackFunction = OnSendInviteEnd
-        };
-        VkApi.VkApiInstance.Call(request);
-        LogController.Log("Send request", LogController.LogType.Info);
+            VKRequest request = new VKRequest
+            {
+                url = "apps.sendRequest?user_id=" + friendId + "&text=Мне нужна твоя помощь!&type=request&name=HeroRush&key=HeroRush&access_token=" + VkApi.CurrentToken.access_token,
+                CallBackFunction = OnSendInviteEnd
+            };
+            VkApi.VkApiInstance.Call(request);
+            LogController.Log("Send request", LogController.LogType.Info);
+        }
         yield break;
     }
     public void OnSendInviteEnd(VKRequest Responce)

@@ -116,6 +116,20 @@ public class BattleTests
     }
 
     [Fact]
+    public void A3DDamageLabelRisesAndHides()
+    {
+        EngineLoop.Reset();
+        GameObject label = new GameObject("DamageLabel");
+        label.AddComponent<TextMesh>();
+        label.AddComponent<MeshRenderer>();
+        DamageLabel damage = label.AddComponent<DamageLabel>();
+        (damage.Text3d, damage.currentType) = (true, MsgType.Crit);
+        damage.SetText("40");
+        for (int frame = 0; frame < 8; frame++) EngineLoop.Step(0.1f);
+        Assert.Equal(("40", false), (label.GetComponent<TextMesh>().text, label.activeSelf));
+    }
+
+    [Fact]
     public void StarsFillFromTheMiddleAndAreOnlyTurnedOn()
     {
         EngineLoop.Reset();

@@ -31,6 +31,15 @@ public class ChatTests
     }
 
     [Fact]
+    public void CardPastTheEndOfItsFeedKeepsWhatItShowed()
+    {
+        using GameSession game = new GameSession();
+        game.Run("click Chat.MoveChatObject", "click ChatWindow.EnableClanChat");
+        game.Get<ChatCard>("ClanCard#3").SetData(ChatController.Instance.GetClanCount());
+        Assert.Equal("Everyone collect your clan tax.", game.Text("ClanCard#3/Message"));
+    }
+
+    [Fact]
     public void MessagesKeepTimeOrderAndComeOnceByTimestamp()
     {
         ChatController chat = NewController();

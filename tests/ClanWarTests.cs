@@ -66,5 +66,10 @@ public class ClanWarTests
         Assert.Equal((true, 0, "Waiting...", "Looking for an opponent clan."), (ClanWarController.Instance.Active, ClanWarController.Instance.ClanID2, leader.Text("StartWarLabel"), leader.Text("DescriptionLabel")));
         leader.Run("click ClanWarMap.StartWar");
         Assert.Equal("The search is running. Please wait.", leader.Text("DescriptionLabel"));
+
+        ServerController.Instance.Apply(SimpleJSON.JSONNode.Parse("{\"clan_war\":{\"active\":false,\"clan1\":{\"id\":7},\"clan2\":{\"id\":0}}}"));
+        Assert.Equal((false, "Start a clan war to fight another clan."), (ClanWarController.Instance.Active, leader.Text("DescriptionLabel")));
+        leader.Run("click ClanWarMap.StartWar", "wait 0.3");
+        Assert.Equal((true, "Looking for an opponent clan."), (ClanWarController.Instance.Active, leader.Text("DescriptionLabel")));
     }
 }

@@ -33,13 +33,11 @@ public class ClassTests
         Assert.True(outOfId);
 
         game.Run("click HeroCard2.OnClick", "click ManagePanel.ClassUp", "close ClassWindow");
-        StringWriter console = new StringWriter();
-        TextWriter was = Console.Out;
-        Console.SetOut(console);
-        try { game.Run("click HeroCard1.OnClick", "click ManagePanel.ClassUp", "wait 0.2"); }
-        finally { Console.SetOut(was); }
-        Assert.Equal(2, console.ToString().Split("[client log 2] Class Not Finded: Out of Class ID").Length - 1);
-        Assert.Equal(("Sigurd", "Assassin", "Trickster"), (game.Text("ClassWindow/NameLabel"), Card(game, 1), Card(game, 2)));
+        string console = game.Logged("click HeroCard1.OnClick", "click ManagePanel.ClassUp", "wait 0.2");
+        Assert.Equal(2, console.Split("[client log 2] Class Not Finded: Out of Class ID").Length - 1);
+        Assert.Equal(("Sigurd", "", false), (game.Text("ClassWindow/NameLabel"), game.Text("NextClassLabel"), game.Commands.Find("AdvanceButton").activeSelf));
+        game.Run("click ClassWindow.Engage", "wait 0.2");
+        Assert.Equal((150, 13), (Player.Instance.Crystals, Player.Instance.getHeroAtIndex(0).HeroSubClass));
     }
 
     [Fact]

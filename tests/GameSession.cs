@@ -48,6 +48,19 @@ public sealed class GameSession : IDisposable
         return output.ToString();
     }
 
+    /// <summary>
+    /// Runs typed commands and returns what the game logged to the console meanwhile.
+    /// </summary>
+    public string Logged(params string[] lines)
+    {
+        StringWriter console = new StringWriter();
+        TextWriter was = Console.Out;
+        Console.SetOut(console);
+        try { Run(lines); }
+        finally { Console.SetOut(was); }
+        return console.ToString();
+    }
+
     public T Get<T>(string name) where T : Component
     {
         return Commands.Find(name).GetComponent<T>();

@@ -75,6 +75,15 @@ public class QuestTests
     }
 
     [Fact]
+    public void GetQuestFindsTheQuestOfThatID()
+    {
+        EngineLoop.Reset();
+        GameObject controllers = new GameObject("Controllers");
+        controllers.AddComponent<BalanceController>();
+        Assert.Equal(102, controllers.AddComponent<QuestController>().getQuest(1, 102).ID);
+    }
+
+    [Fact]
     public void OptionalTutorialStepsOnlyAtItsStepAndNeverRestarts()
     {
         using GameSession game = new GameSession(w => w["user"]["tutors_done"] = new JsonArray(7));

@@ -1,3 +1,4 @@
+using System.Reflection;
 using Xunit;
 
 /// <summary>Login through the real classes against the server stand-in.</summary>
@@ -22,6 +23,25 @@ public class StartTests
         foreach (string label in new[] { "NameLabel: \"SIGURD\"", "LevelLabel: \"30\"", "TrainPointsLabel: \"40/60\"",
             "StrLabel: \"60\"", "AgLabel: \"25\"", "IntLabel: \"10\"", "SpeedLabel: \"18\"" })
             Assert.Contains(label, training);
+    }
+
+    [Fact]
+    public void DestroyedSceneLeavesNoHandlerInTheStaticEvents()
+    {
+        using GameSession game = new GameSession();
+        game.Run("click HeroCard1.OnClick", "click ManagePanel.ToTraining", "close TrainingWindow", "click HeroCard2.OnClick", "click ManagePanel.ClassUp",
+            "close ClassWindow", "open TeamWindow", "close TeamWindow", "click Controllers.SelectCity 1", "click BuildingsWindow.Collect", "close TaxesWindow",
+            "close BuildingsWindow", "click Controllers.SelectEvent 1", "close EventWindow", "click Controllers.SelectEvent 2", "close TradeWindow",
+            "open ClanWarMap", "close ClanWarMap", "click Chat.MoveChatObject");
+        object[] Handlers() => typeof(MainController).Assembly.GetTypes()
+            .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+            .Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType) && f.GetValue(null) != null)
+            .SelectMany(f => ((Delegate)f.GetValue(null)).GetInvocationList()).Select(d => d.Target).ToArray();
+        Type[] windows = { typeof(BuildingsWindow), typeof(TaxesWindow), typeof(TrainingWindow), typeof(TeamManager), typeof(ClassWindow), typeof(TradingWindow),
+            typeof(ChatWindow), typeof(EventWindow), typeof(ClanWarMap), typeof(HeroPanel), typeof(MapController), typeof(MainController) };
+        Assert.All(windows, w => Assert.Contains(Handlers(), h => w.IsInstanceOfType(h)));
+        foreach (string root in new[] { "Canvas", "Controllers" }) UnityEngine.Object.Destroy(game.Commands.Find(root));
+        Assert.DoesNotContain(Handlers(), h => h is UnityEngine.Object o && o == null);
     }
 
     [Fact]

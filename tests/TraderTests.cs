@@ -18,7 +18,7 @@ public class TraderTests
 
     [Theory]
     [InlineData(62, 12000, 150, false, 10, 10)]
-    [InlineData(62, 4500, 150, false, 4, 10)]
+    [InlineData(62, 4500, 150, false, 4, 4)]
     [InlineData(62, 12000, 150, true, 10, 3000)]
     [InlineData(62, 12000, 3, true, 3, 900)]
     [InlineData(59, 12000, 150, true, 10, 10)]
@@ -36,5 +36,13 @@ public class TraderTests
         Assert.Equal((max, resultMax), ((int)game.Get<Slider>("ExchangeSlider").maxValue, (int)game.Get<Slider>("ResultSlider").maxValue));
         game.Run("click TradeWindow.PressExchange", "wait 0.2");
         Assert.Equal((gold, crystals, true), (Player.Instance.Gold, Player.Instance.Crystals, game.Commands.Find("TradeWindow").activeSelf));
+    }
+
+    [Fact]
+    public void ExchangeShortOfOneCrystalsGoldTellsHowMuchIsMissing()
+    {
+        using GameSession game = new GameSession(w => w["user"]["gold"] = 400);
+        game.Run("click Controllers.SelectEvent 2", "click TradeWindow.PressExchange");
+        Assert.Equal("Not enough gold: 600 more needed.", game.Text("Message1/Message"));
     }
 }

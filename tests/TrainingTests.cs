@@ -31,6 +31,15 @@ public class TrainingTests
         Assert.Equal((60, 2, false), (Sigurd.Strength, BalanceController.FreeTrainCount, game.Commands.Find("Message1").activeSelf));
     }
 
+    [Fact]
+    public void ProfileChangeWithNoTrainingSelectedRefreshesWithoutError()
+    {
+        using GameSession game = new GameSession();
+        game.Run("click HeroCard1.OnClick", "click ManagePanel.ToTraining", "click TrainingWindow.SetMedium");
+        ServerController.Instance.LoginGameService();
+        Assert.DoesNotContain("Exception", game.Logged("wait 0.3"));
+    }
+
     [Theory]
     [InlineData(2, false, 40, 12000, 150, 1)]
     [InlineData(0, true, 38, 11800, 149, 0)]

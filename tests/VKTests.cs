@@ -35,6 +35,17 @@ public class VKTests
     }
 
     [Fact]
+    public void InviteGoesToEachFriendAndEverySignInRunsOnce()
+    {
+        using GameSession game = new GameSession();
+        string signIn = game.Logged("click Controllers.StartFriendsInvite", "wait 0.3");
+        string invites = game.Logged("click Controllers.StartFriendsInvite", "wait 0.3");
+        string again = game.Logged("click Controllers.LoginVK false", "wait 0.3");
+        int Count(string log, string line) => log.Split(line).Length - 1;
+        Assert.Equal((1, 3, 1), (Count(signIn, "\"first_name\""), Count(invites, "OnSendInviteEnd"), Count(again, "\"first_name\"")));
+    }
+
+    [Fact]
     public void SecondRunWithTheSamePrefsStartsSignedIn()
     {
         string prefs;

@@ -509,6 +509,7 @@ namespace UnityEngine
                     mb.enabledState = false;
                     Call(mb, "OnDisable");
                 }
+                if (c is MonoBehaviour woken && woken.awoken) Call(woken, "OnDestroy");
                 c.destroyed = true;
                 c.go.components.Remove(c);
                 StopCoroutines(co => ReferenceEquals(co.owner, c));
@@ -516,8 +517,11 @@ namespace UnityEngine
             else obj.destroyed = true;
         }
 
+        // OnDestroy reaches the behaviours that woke, before they compare equal to null.
         static void MarkDestroyed(GameObject g)
         {
+            foreach (Component c in g.components.ToArray())
+                if (c is MonoBehaviour mb && mb.awoken) Call(mb, "OnDestroy");
             g.destroyed = true;
             foreach (Component c in g.components) c.destroyed = true;
             StopCoroutines(co => ReferenceEquals(co.owner.go, g));
