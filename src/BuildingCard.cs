@@ -40,7 +40,6 @@ public class BuildingCard : MonoBehaviour
     {
         buildingInfo = BalanceController.Instance.GetBuildingInfo(TypeID);
         buildingName.text = TextController.Instance.getText(buildingInfo.Name);
-        ;
         City thisCity = WorldController.Instance.CurrentCity;
         CityBuilding building;
         if (buildingInfo.HasBuildingInCity((int) thisCity.UserCityID, out building))

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using System.Collections.Generic;
 using UnityEngine.UI;
 
 /// <summary>
@@ -224,10 +223,6 @@ public class BuildingsWindow : MonoBehaviour
             if (BuildCount < MaxBuildCount)
             {
                 ServerController.Instance.CreateBuilding((int) CurrentCity.UserCityID, buildingID);
-                // This dictionary is filled but not used within this method.
-                Dictionary<string, string> data = new Dictionary<string, string>();
-                data.Add("BuildingID", string.Empty + buildingID);
-                data.Add("CityID", string.Empty + CurrentCity.ID);
             }
             else
             {

@@ -110,7 +110,7 @@ public class ChatController : MonoBehaviour {
 		for (int i = 0; i < count; i++) {
 			m = messages[i];
 			// The timestamp is the dedupe key for this channel.
-			double sendTime = (double)m["timestamp"].AsDouble;
+			double sendTime = m["timestamp"].AsDouble;
 			if (!clanChatHash.ContainsKey(sendTime)) {
 				message = new ChatMessage();
 				message.sendTime = sendTime;
@@ -195,15 +195,14 @@ public class ChatController : MonoBehaviour {
 	public void UpdateGlobalMessage(JSONNode messages) {
 		int count = messages.Count;
 		ChatMessage message;
-		JSONNode m, user, clanModel, members;
+		JSONNode m, user, clanModel;
 
 		for (int i = 0; i < count; i++) {
 			m = messages[i];
-			double sendTime = (double)m["timestamp"].AsDouble;
+			double sendTime = m["timestamp"].AsDouble;
 			if (!generalChatHash.ContainsKey(sendTime)) {
 				user		= m["user_model"];
 				clanModel	= m["clan_model"];
-				members		= clanModel["members"];
 				message		= new ChatMessage();
 				message.leadgueID = user["league_id"].AsInt;
 				message.userName	= (string)user["name"];
@@ -239,15 +238,14 @@ public class ChatController : MonoBehaviour {
 	public void UpdateCountryMessage(JSONNode messages) {
 		int count = messages.Count;
 		ChatMessage message;
-		JSONNode m, user, clanModel, members;
+		JSONNode m, user, clanModel;
 	
 		for (int i = 0; i < count; i++) {
 			m = messages[i];
-			double sendTime = (double)m["timestamp"].AsDouble;
+			double sendTime = m["timestamp"].AsDouble;
 			if (!countryChatHash.ContainsKey(sendTime)) {
 				user		= m["user_model"];
 				clanModel	= m["clan_model"];
-				members		= clanModel["members"];
 				message		= new ChatMessage();
 				message.leadgueID = user["league_id"].AsInt;
 				message.userName	= (string)user["name"];

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using System.Collections.Generic;
 using TMPro;
 
 /// <summary>
@@ -83,9 +82,6 @@ public class CityBattleWindow : MonoBehaviour {
 					
 						BattleController.Instance.SetCapturedCity((int)CurrentCity.ID);
 						ServerController.Instance.StartCityCapture((int)CurrentCity.ID, CurrentCity.GetNPCStatSum());
-						Dictionary<string, string> Parameters = new Dictionary<string, string>();
-						Parameters.Add("city_id", "" + CurrentCity.ID);
-						Parameters.Add("difficulty", "" + Difficulty);
                         Close();
 					} else {
 
@@ -96,12 +92,7 @@ public class CityBattleWindow : MonoBehaviour {
 						Interface.Instance.ShowNeedResource(addPrice, ResourceType.Gold);
 					}
 				} catch (Exception) {
-					ServerController.Instance.SendLog(1, string.Concat(new object[]
-					{
-						"Exception on City ",
-						CurrentCity.ID,
-						" attack start"
-					}), false);
+					ServerController.Instance.SendLog(1, "Exception on City " + CurrentCity.ID + " attack start", false);
 				}
 			} else if(CurrentCity.Status == BuildingStatus.Riot) {
 				ServerController.Instance.StartRiotEvent((int)CurrentCity.ID);

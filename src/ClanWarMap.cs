@@ -261,7 +261,7 @@ public class ClanWarMap : MonoBehaviour {
 		bool IsBit = false;
 		// Difference in whole server days between now and the last collection; a last time of 0
 		// means the tax was never collected.
-		int spentDays = (int)cdt.Days - (int)lct.Days;
+		int spentDays = cdt.Days - lct.Days;
 		if (spentDays > 0 || lastCollectTime == 0) {
 			IsBit = true;
 		}
@@ -292,7 +292,6 @@ public class ClanWarMap : MonoBehaviour {
 			// Rank decides the tax bonus; the leader gets tax_bonus_leader.
 			int Level = ClanController.Instance.CurrentClan.Level;
 			ClanLevelInfo levInfo = Storage.Instance.GetClanLevel (Level);
-			float taxLpromote = levInfo.tax_bonus_leader;
 			float taxPercent = 0;
 			if (ClanController.CurrentRank == ClanRank.Leader) {
 				taxPercent = levInfo.tax_bonus_leader;
@@ -305,7 +304,6 @@ public class ClanWarMap : MonoBehaviour {
 			int crystali = ClanController.Instance.IncomeHourCrystal;
 			// A bonus of 0.2 turns 1000 gold into 1200. Crystals get no bonus.
 			goldi = (int)(goldi * (1.0f + (taxPercent)));
-			crystali = crystali;
 			string mess = TextController.Instance.getText ("Label_Day");
 			IncomeGoldDay.text = string.Empty + goldi + "/" + mess;
 			IncomeCrystalDay.text = string.Empty + crystali + "/" + mess;

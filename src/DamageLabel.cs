@@ -39,7 +39,7 @@ public class DamageLabel : MonoBehaviour
                 .colorProp("color", color);
             // The fade tween lasts 3 seconds but the object is hidden after only 0.4 or 0.6
             // seconds, so the label only reaches part of the way toward half alpha.
-            GoTween tween = Go.to(Text3d ? (object)GetComponent<TextMesh>() : GetComponent<Text>(), 3.0f, config);
+            Go.to(Text3d ? (object)GetComponent<TextMesh>() : GetComponent<Text>(), 3.0f, config);
             Invoke("Disable", time);
         }
     }

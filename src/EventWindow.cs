@@ -1,5 +1,4 @@
 using UnityEngine;
-using CodeStage.AntiCheat.ObscuredTypes;
 using System;
 using UnityEngine.UI;
 using TMPro;
@@ -45,7 +44,7 @@ public class EventWindow : MonoBehaviour {
 		LogController.Log ("Start Battle Event", LogController.LogType.Info);
 		MainController.CurrentBattle = BattleType.Event;
 		// The reward is taken from the event shown; pressing before any event has loaded throws.
-		MainController.SetBattleReward (new Reward { Gold = (ObscuredInt)CurrentEvent.GoldReward, Crystals = (ObscuredInt)CurrentEvent.CrystalReward, Exp = (ObscuredInt)0 });
+		MainController.SetBattleReward (new Reward { Gold = CurrentEvent.GoldReward, Crystals = CurrentEvent.CrystalReward, Exp = 0 });
 		Interface.Instance.ToBattle ();
 	}
 

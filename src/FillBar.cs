@@ -49,7 +49,7 @@ public class FillBar : MonoBehaviour
             thisRenderer.material.SetFloat("_Opacity", value);
         else
         {    thisRenderer = GetComponent<SpriteRenderer>();
-            thisRenderer.material.SetFloat("_Opacity", value);};
+            thisRenderer.material.SetFloat("_Opacity", value);}
     }
 
     public void SetColor(Color c)

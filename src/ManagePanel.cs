@@ -155,7 +155,6 @@ public class ManagePanel : MonoBehaviour
 		switch (state)
 		{
             case ButtonState.NormalLevel:
-                Hero d = CurrentCard.CurrentHero;
                 // During the tutorial the level button appears only for heroes in the team.
                 if ((!TutorialController.InProgress)||inTeam)
                 {
@@ -224,14 +223,14 @@ public class ManagePanel : MonoBehaviour
 		tweenChain.play();
 
 		GoTweenConfig C = new GoTweenConfig().floatProp("alpha", 0.0f).setEaseType(GoEaseType.Linear);
-		GoTween tC = Go.from(Container.GetComponent<CanvasGroup>(), 0.3f, C);
+		Go.from(Container.GetComponent<CanvasGroup>(), 0.3f, C);
 		Container.SetActive(true);
 	}
 
 	void SmoothDisable()
 	{
 		GoTweenConfig C = new GoTweenConfig().floatProp("alpha", 0.0f).setEaseType(GoEaseType.Linear);
-		GoTween tC = Go.to(Container.GetComponent<CanvasGroup>(), 0.1f, C);
+		Go.to(Container.GetComponent<CanvasGroup>(), 0.1f, C);
 
 		// The container is deactivated only after the 0.1 s fade has run.
 		Invoke("Disable",0.1f);

@@ -223,7 +223,6 @@ public class MemberList : MonoBehaviour
     {
         // The dir argument is replaced by the ScrollRect velocity.
         dir = SlideArea.velocity;
-        float EndPosition = offset * memberCount;
 
         // Moving up past MaxBottom pins y there. Moving down to DefaultBottom or below snaps back
         // to InitPos.

@@ -35,7 +35,7 @@ public class QuestController : MonoBehaviour {
 		int currentTime = OnlineBuffer.ServerTime;
 		nextTime = currentTime - OnlineBuffer.Instance.LastQuestPointTime;
 		nextTime = nextTime % BalanceController.QuestPointCooldown;
-		nextTime = BalanceController.QuestPointCooldown - (int)nextTime;
+		nextTime = BalanceController.QuestPointCooldown - nextTime;
 		return nextTime;
 	}
 

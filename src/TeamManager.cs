@@ -422,7 +422,6 @@ public class TeamManager : MonoBehaviour
 	public void Next()
 	{
 		CloseButtons();
-		int count = Player.Instance.getHeroesCount();
 		// Wraps from the last page back to the first.
 		if (PageCount > 1)
 		{

@@ -174,7 +174,7 @@ public class TradingWindow : MonoBehaviour {
 			}
 		} else {
 			if (ExchangeType == 1 && (int)Player.Instance.Gold < GoldToCrystalRate) {
-				Interface.Instance.ShowNeedResource (1000 - (int)Player.Instance.Gold, ResourceType.Gold);
+				Interface.Instance.ShowNeedResource ((int)GoldToCrystalRate - (int)Player.Instance.Gold, ResourceType.Gold);
 			}
 		}
 	}

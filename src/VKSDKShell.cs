@@ -54,9 +54,9 @@ public class VKSDKShell : MonoBehaviour
         VkApi.VkApiInstance.LoggedIn -= OnLoginCompleted;
         VkApi.VkApiInstance.LoggedIn -= Relogin;
         if (!WithRelogin)
-            VkApi.VkApiInstance.LoggedIn += new System.Action(OnLoginCompleted);
+            VkApi.VkApiInstance.LoggedIn += OnLoginCompleted;
         else
-            VkApi.VkApiInstance.LoggedIn += new System.Action(Relogin);
+            VkApi.VkApiInstance.LoggedIn += Relogin;
         VkApi.VkApiInstance.Login();
     }
 
@@ -126,7 +126,6 @@ public class VKSDKShell : MonoBehaviour
     public IEnumerator GetFriends()
     {
         LogController.Log("GetFriends", LogController.LogType.Info);
-        JSONNode _FriendsIds = new JSONNode();
         VKRequest request = new VKRequest
         {
             url = "friends.get?order=random",
