@@ -71,8 +71,8 @@ public class CityBattleWindow : MonoBehaviour {
 		if (Difficulty >= 1) {
 			// Attacking the last island first asks for confirmation through message window 9.
 			if ((int)CurrentCity.ID == WorldController.Instance.GetLastIslandID() && !confirmed ) {
-				string captionToFastBuildQuestion = TextController.Instance.getText("msg.capital");
-                Interface.Instance.ShowMessageWindow(9, captionToFastBuildQuestion);
+				string capitalQuestion = TextController.Instance.getText("msg.capital");
+                Interface.Instance.ShowMessageWindow(9, capitalQuestion);
 				return;
 			}
 			confirmed = true;

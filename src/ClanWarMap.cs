@@ -256,21 +256,21 @@ public class ClanWarMap : MonoBehaviour {
 		int lastCollectTime = Player.Instance.GetLastClanTaxTime ();
 		System.TimeSpan lct = Interface.GetTimeSpan (lastCollectTime);
 
-		int timelaps = OnlineBuffer.ServerTime;
-		System.TimeSpan cdt = Interface.GetTimeSpan (timelaps);
-		bool IsBit = false;
+		int serverTime = OnlineBuffer.ServerTime;
+		System.TimeSpan cdt = Interface.GetTimeSpan (serverTime);
+		bool collectDue = false;
 		// Difference in whole server days between now and the last collection; a last time of 0
 		// means the tax was never collected.
 		int spentDays = cdt.Days - lct.Days;
 		if (spentDays > 0 || lastCollectTime == 0) {
-			IsBit = true;
+			collectDue = true;
 		}
 		// Unclaimed income is capped at one day, however many days were missed.
 		if (spentDays > 1) {
 			spentDays = 1;
 		}
-		CanCollect = IsBit;
-		if (IsBit) {
+		CanCollect = collectDue;
+		if (collectDue) {
 			CollectButton.material = null;
 			CollectButton.GetComponent<Button> ().interactable = true;
 		} else {
@@ -278,7 +278,7 @@ public class ClanWarMap : MonoBehaviour {
 			CollectButton.GetComponent<Button> ().interactable = false;
 		}
 
-		if (IsBit) {
+		if (collectDue) {
 			TaxBar.SetProgress (1f);
 		} else {
 			// Fraction of the current server day that has passed. Example: 18:00 gives 1080 / 1440
@@ -300,19 +300,19 @@ public class ClanWarMap : MonoBehaviour {
 			} else {
 				taxPercent = levInfo.tax_bonus_member;
 			}
-			int goldi = ClanController.Instance.IncomeHourGold;
-			int crystali = ClanController.Instance.IncomeHourCrystal;
+			int dayGold = ClanController.Instance.IncomeHourGold;
+			int dayCrystals = ClanController.Instance.IncomeHourCrystal;
 			// A bonus of 0.2 turns 1000 gold into 1200. Crystals get no bonus.
-			goldi = (int)(goldi * (1.0f + (taxPercent)));
+			dayGold = (int)(dayGold * (1.0f + (taxPercent)));
 			string mess = TextController.Instance.getText ("Label_Day");
-			IncomeGoldDay.text = string.Empty + goldi + "/" + mess;
-			IncomeCrystalDay.text = string.Empty + crystali + "/" + mess;
+			IncomeGoldDay.text = string.Empty + dayGold + "/" + mess;
+			IncomeCrystalDay.text = string.Empty + dayCrystals + "/" + mess;
 			// The first collection ever has spentDays of 0 but still pays one day.
-			if (spentDays == 0 && IsBit) {
+			if (spentDays == 0 && collectDue) {
 				spentDays = 1;
 			}
-			float goldh = goldi * spentDays;
-			float crystalh = crystali * spentDays;
+			float goldh = dayGold * spentDays;
+			float crystalh = dayCrystals * spentDays;
 			IncomeGoldLabel.text = string.Empty + (int)goldh;
 			IncomeCrystalLabel.text = string.Empty + (int)crystalh;
 			int warLevel = ClanController.Instance.RegionsCount;

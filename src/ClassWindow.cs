@@ -141,8 +141,8 @@ public class ClassWindow : MonoBehaviour {
 				Player.Instance.SpendCrystals (price);
 				ServerController.Instance.ClassUp (CurrentHero.ID, (int)SelectedClass.ID);
 			} else {
-				int restartPrice = price - (int)Player.Instance.Crystals;
-				Interface.Instance.ShowNeedResource (restartPrice, ResourceType.Crystals);
+				int missingCrystals = price - (int)Player.Instance.Crystals;
+				Interface.Instance.ShowNeedResource (missingCrystals, ResourceType.Crystals);
 			}
 		}
 	}

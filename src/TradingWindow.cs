@@ -132,8 +132,8 @@ public class TradingWindow : MonoBehaviour {
 					maxSourceValue = CurrentEvent.ExchangeLimit;
 				}
 				maxResult = maxSourceValue;
-				int CrystVal = (int)(maxSourceValue * GoldToCrystalRate);
-				SourceMax.text = CrystVal.ToString ();
+				int maxGold = (int)(maxSourceValue * GoldToCrystalRate);
+				SourceMax.text = maxGold.ToString ();
 				string mess = TextController.Instance.getText ("Trader_BuyCrystal");
 				mess = mess.Replace ("<x>", GoldToCrystalRate.ToString ());
 				MessageLabel.text = mess;
